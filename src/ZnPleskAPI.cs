@@ -280,6 +280,7 @@ namespace ZnHostingManagement
             {
                 System.Diagnostics.Process process = new System.Diagnostics.Process();
                 process.StartInfo.FileName = "cmd.exe";
+                process.StartInfo.WorkingDirectory = ZnSettings.Default.PleskBinariesPath;
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.RedirectStandardInput = true;
                 process.StartInfo.RedirectStandardOutput = true;
