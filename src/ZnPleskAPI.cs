@@ -259,12 +259,13 @@ namespace ZnHostingManagement
             else
                 return true;
         }
-        //Keeps a value inside its quotes on the command line
+        //Keeps a value inside its quotes on the command line; each percent sign is set outside the quotes,
+        //so that the text between two of them starts and ends with a quote and names no shell variable
         static string Clean(string value)
         {
             if (value == null)
                 return value;
-            return value.Replace("\"", "").Replace("\r", "").Replace("\n", "");
+            return value.Replace("\"", "").Replace("\r", "").Replace("\n", "").Replace("%", "\"%\"");
         }
         //A function used to run DOS commands
         /// <summary>
@@ -287,6 +288,7 @@ namespace ZnHostingManagement
                 process.StartInfo.RedirectStandardError = true;
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
+                process.BeginErrorReadLine();
                 process.StandardInput.WriteLine(dosCommand);
                 process.StandardInput.WriteLine("exit");
                 if (milliseconds == 0) process.WaitForExit(); else process.WaitForExit(milliseconds);

@@ -156,6 +156,8 @@ namespace ZnHostingManagement.Tests
             Assert.Contains("-hard_quota -1 -passwd owned", lines);
             Assert.Contains("-passwd pw2-owner mallory", lines);
             Assert.DoesNotContain("-owner mallory", lines);
+            Assert.True(api.ChangeDomainPassword("one.test", "100%PATH%"));
+            Assert.Contains("-passwd 100%PATH%", api.DomainInfo("one.test").Split('\n'));
         }
 
         [Fact]
