@@ -61,12 +61,12 @@ namespace ZnHostingManagement
         /// <summary>
         /// Disable hosting user real time
         /// </summary>
-        /// <param name="Lgin">Login name of the hosting user too disable</param>
+        /// <param name="Login">Login name of the hosting user too disable</param>
         /// <returns>True if user disabling is successfully done, false otherwise</returns>
-        public bool DisableUser(string Lgin)
+        public bool DisableUser(string Login)
         {
             string strCmd = "client.exe --off \"{0}\"";
-            strCmd = String.Format(strCmd, Clean(Lgin));
+            strCmd = String.Format(strCmd, Clean(Login));
             return Res(ExecuteDosCommand(strCmd, 1000));
         }
         /// <summary>
@@ -139,13 +139,13 @@ namespace ZnHostingManagement
         /// <summary>
         /// Change a domain's owner
         /// </summary>
-        /// <param name="Login">Name of the domain</param>
+        /// <param name="DomainName">Name of the domain</param>
         /// <param name="Owner">Login name of the new owner user</param>
         /// <returns>True if domain's owner change is successfully done, false otherwise</returns>
-        public bool ChangeDomainOwner(string Login, string Owner)
+        public bool ChangeDomainOwner(string DomainName, string Owner)
         {
             string strCmd = "domain.exe -u \"{0}\" -owner \"{1}\"";
-            strCmd = String.Format(strCmd, Clean(Login), Clean(Owner));
+            strCmd = String.Format(strCmd, Clean(DomainName), Clean(Owner));
             return Res(ExecuteDosCommand(strCmd, 1000));
         }
         /// <summary>
