@@ -176,8 +176,7 @@ namespace ZnHostingManagement
         /// <returns>True if domain exists, false otherwise</returns>
         public bool DomainExists(string DomainName)
         {
-            string Res = DomainInfo(DomainName);
-            return Res.IndexOf("SUCCESS") >= 0;
+            return DomainInfo(DomainName).IndexOf("SUCCESS") >= 0;
         }
         //Creates a new email under a domain
         /// <summary>
@@ -248,8 +247,7 @@ namespace ZnHostingManagement
         /// <returns>True if email exists, false if email does not exist</returns>
         public bool EmailExists(string Email)
         {
-            string Res = EmailInfo(Email);
-            return Res.IndexOf("SUCCESS") >= 0;
+            return EmailInfo(Email).IndexOf("SUCCESS") >= 0;
         }
         //Parse result
         bool Res(string StrRes)
